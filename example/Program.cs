@@ -57,10 +57,10 @@ public static class Program
 		}
 	}
 
-	/// <summary>The newest active object with that name.</summary>
+	/// <summary>The newest active object with that name, else with that tag (e.g. "ball").</summary>
 	public static GameObject Find(string name)
 	{
-		var found = GameObject.Find(name);
+		var found = GameObject.Find(name) ?? GameObject.FindGameObjectsWithTag(name).LastOrDefault();
 		if (found == null) throw new ArgumentException("no object " + name);
 		return found;
 	}
@@ -97,7 +97,7 @@ public static class Program
 	{
 		string text = string.Format("{0}: position {1}, scale {2}, active {3}", o.name, o.transform.position, o.transform.localScale, o.activeInHierarchy);
 		foreach (var sprite in o.GetComponentsInChildren<OTSprite>())
-			text += string.Format("; {0} alpha {1:0.00}", sprite.name, sprite.alpha) + (sprite is OTTextSprite t ? " text \"" + t.text + "\"" : "");
+			text += string.Format("; {0} alpha {1:0.00}", sprite.name, sprite.alpha) + (sprite.visible ? "" : " hidden") + (sprite is OTTextSprite t ? " text \"" + t.text + "\"" : "");
 		Host.Print(text);
 	}
 }
