@@ -67,14 +67,20 @@ namespace UnityEngine
 			if (activeInHierarchy && !Host.building) Host.Awake(c);
 			return c;
 		}
+		void Alive()
+		{
+			if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+		}
 		public T GetComponent<T>()
 		{
+			Alive();
 			foreach (var c in components) if (c is T t && !c.destroyed) return t;
 			return default(T);
 		}
 		/// <summary>Matches a component whose class, or a base class, has that name.</summary>
 		public Component GetComponent(string type)
 		{
+			Alive();
 			foreach (var c in components)
 				for (Type t = c.GetType(); t != null; t = t.BaseType)
 					if (t.Name == type) return c;
@@ -88,6 +94,7 @@ namespace UnityEngine
 		}
 		public T GetComponentInChildren<T>()
 		{
+			Alive();
 			T own = GetComponent<T>();
 			if (own != null) return own;
 			foreach (var child in transform.children)
@@ -111,6 +118,11 @@ namespace UnityEngine
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public Rigidbody2D rigidbody2D => GetComponent<Rigidbody2D>();
 		public Collider collider => GetComponent<Collider>();
+	}
+
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException(string message) : base(message) { }
 	}
 
 	public class Component : Object
