@@ -8,10 +8,13 @@ using UnityEngine;
 public static class Program
 {
 	const float frame = 0.02f;
+	/// <summary>The program runs its frames at their real pace, so that background downloads keep up; the tests do not.</summary>
+	static bool paced;
 
 	public static void Main(string[] args)
 	{
 		Host.Scenes = Scenes.Builder;
+		paced = true;
 		Host.Load(args.Length > 0 ? args[0] : "Splash");
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
@@ -51,6 +54,7 @@ public static class Program
 		for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds / frame)); i++)
 		{
 			Host.Step(frame);
+			if (paced) System.Threading.Thread.Sleep((int)(frame * 1000));
 			foreach (var bottom in GameObject.FindGameObjectsWithTag("BorderBottom"))
 				foreach (var ball in GameObject.FindGameObjectsWithTag("ball"))
 					if (ball.transform.position.y < bottom.transform.position.y) Host.Touch(bottom, ball);

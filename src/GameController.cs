@@ -119,6 +119,14 @@ public class GameController : MonoBehaviour
 		HighscoreService.UpdateScoreAsync(UserDataManager.PlayerName, UserDataManager.GetTotalPoints());
 	}
 	
+	/// <summary>
+	/// Hands a title, message and address to the platform's share: here a mail link.
+	/// </summary>
+	public void Share(string title, string message, string url)
+	{
+		Application.OpenURL("mailto:?subject=" + System.Uri.EscapeDataString(title) + "&body=" + System.Uri.EscapeDataString(message + " " + url));
+	}
+	
 	public void OpenMTYouTube()
 	{
 		Application.OpenURL(mtYouTubeUrl);

@@ -487,6 +487,7 @@ public class MainMenuController : MonoBehaviour, IController
 	
 	private void MoreShareButton_onClickButton(GameObject sender)
 	{
+		GameController.Instance.Share(RankingController.shareTitle, RankingController.shareMessage, RankingController.shareUrl);
 	}
 	
 	private void MoreRateButton_onClickButton(GameObject sender)

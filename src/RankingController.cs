@@ -17,9 +17,9 @@ public class RankingController : MonoBehaviour, IController
 		NickChange
 	}
 
-	private const string shareTitle = "Freddy";
-	private const string shareMessage = "Beat my highscore in Freddy (available for Win8, WinRT and WP8)";
-	private const string shareUrl = "http://freddy.example/ranking";
+	public const string shareTitle = "Freddy";
+	public const string shareMessage = "Beat my highscore in Freddy (available for Win8, WinRT and WP8)";
+	public const string shareUrl = "http://freddy.example/ranking";
 	
 	public GUIStyle changeNickButtonStyle;
 	public GUIStyle shareButtonStyle;
@@ -82,6 +82,12 @@ public class RankingController : MonoBehaviour, IController
 		highscoreService.DownloadScoresAsync();
 		
 		iTween.MoveTo(rankingText.gameObject, iTween.Hash("x", 0f, "y", 560f, "time", 0.8f, "easetype", iTween.EaseType.easeOutBack));
+		
+		// Set by the summary after a chapter's last level, so the player is asked for a name.
+		if (GameController.Instance.PromptEnterNick) {
+			GameController.Instance.PromptEnterNick = false;
+			ChangeStateToNickChange();
+		}
 	}
 
 	void menuButton_onClickButton (GameObject sender)
@@ -184,6 +190,7 @@ public class RankingController : MonoBehaviour, IController
 		}
 		
 		if (GUI.Button(sharePosition, string.Empty, shareButtonStyle)) {
+			GameController.Instance.Share(shareTitle, shareMessage, shareUrl);
 		}
 	}
 	

@@ -20,7 +20,7 @@ public abstract class GameTest : IDisposable
 		UnityEngine.Random.seed = 1;
 	}
 
-	public void Dispose()
+	public virtual void Dispose()
 	{
 		Host.Reset();
 		if (Directory.Exists(saveFolder)) Directory.Delete(saveFolder, true);
