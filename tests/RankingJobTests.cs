@@ -47,7 +47,10 @@ public class RankingJobTests : GameTest
 				client.PostAsync(url + "scores", new System.Net.Http.StringContent("{\"nick\":\"player" + i + "\",\"score\":" + i * 10 + ",\"duid\":\"device" + i + "\"}")).Wait();
 		Game.UserDataManager.PlayerName = "me";
 		Game.UserDataManager.UserDataList.Add(new UserDataManager.UserData(101, 55, 60));
+		bool sent = false;
+		Game.HighscoreService.UpdateScoreComplete += success => sent = success;
 		Game.SendHighscore();
+		Until(() => sent);
 		Load("Ranking", "wait 0.02");
 		Assert.Equal("me", Nick);
 		Assert.Equal("55", Find<OTTextSprite>("userScoreText").text);
