@@ -48,16 +48,31 @@ public static class Program
 		}
 	}
 
-	/// <summary>Runs frames for the given seconds; as the host's collision check, a ball below the bottom border touches it.</summary>
+	/// <summary>
+	/// Runs frames for the given seconds. As the host's collision check: a ball below the bottom border touches
+	/// it; the platformer's jumper rests on the ground and touches a shelf that he falls through.
+	/// </summary>
 	public static void Wait(float seconds)
 	{
 		for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds / frame)); i++)
 		{
+			var jumper = GameObject.Find("FreddyPlatformer");
+			float before = jumper ? jumper.transform.position.y : 0;
 			Host.Step(frame);
 			if (paced) System.Threading.Thread.Sleep((int)(frame * 1000));
 			foreach (var bottom in GameObject.FindGameObjectsWithTag("BorderBottom"))
 				foreach (var ball in GameObject.FindGameObjectsWithTag("ball"))
 					if (ball.transform.position.y < bottom.transform.position.y) Host.Touch(bottom, ball);
+			if (!jumper) continue;
+			Vector3 at = jumper.transform.position;
+			foreach (var shelf in GameObject.FindGameObjectsWithTag("Segment"))
+				if (before >= shelf.transform.position.y && at.y < shelf.transform.position.y && Math.Abs(at.x - shelf.transform.position.x) < 150) Host.Touch(shelf, jumper);
+			var ground = GameObject.Find("Ground");
+			if (ground && at.y < ground.transform.position.y && jumper.rigidbody.velocity.y < 0)
+			{
+				jumper.transform.position = new Vector3(at.x, ground.transform.position.y, at.z);
+				jumper.rigidbody.velocity = new Vector3(jumper.rigidbody.velocity.x, 0, 0);
+			}
 		}
 	}
 

@@ -47,7 +47,7 @@ public static class Scenes
 		return holder;
 	}
 
-	static Camera Camera() => Obj("Main Camera", null, "MainCamera").AddComponent<Camera>();
+	static Camera Camera() => Obj("Camera", null, "MainCamera").AddComponent<Camera>();
 
 	static AudioSource Sound(GameObject o, string clip)
 	{
@@ -213,7 +213,9 @@ public static class Scenes
 		Fill(generator);
 		var controller = platformer.AddComponent<PlatformerLevelController>();
 		controller.mainCamera = Camera();
+		Obj("Ground", null, "Ground").transform.position = new Vector3(0, -400, 0);
 		var jumper = Obj("FreddyPlatformer");
+		jumper.transform.position = new Vector3(0, -400, 0);
 		jumper.layer = 8;
 		jumper.AddComponent<Rigidbody>();
 		jumper.AddComponent<BoxCollider>();

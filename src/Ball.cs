@@ -50,6 +50,11 @@ public class Ball : MonoBehaviour
 
 	public float bouncinessCount;
 	
+	void Start()
+	{
+		audioSource = GetComponent<AudioSource>();
+	}
+	
 	void Update()
 	{
 		ballMagnitude = gameObject.transform.rigidbody.velocity.magnitude;

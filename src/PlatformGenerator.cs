@@ -17,6 +17,9 @@ public class PlatformGenerator : MonoBehaviour
 	
 	private GameObject topShelf;
 	
+	private readonly float shelfStep = 300f;
+	private int shelvesPlaced;
+	
 	private void Awake()
 	{
 		GeneratePools();
@@ -77,6 +80,19 @@ public class PlatformGenerator : MonoBehaviour
 	{
 		float cameraViewHeight = 2732f;
 		float topShelfY = GetTopShelfY();
+		float halfWidth = Screen.width * Utilities.GetScreenScale() / 2f;
+		
+		// Takes the pools in turn and each pool's shelves in rotation, so the shelf that comes back on
+		// top is the one placed longest ago, far below the camera.
+		List<GameObject>[] pools = { shelf1Pool, shelf2Pool, shelf3Pool, shelf4Pool };
+		while(topShelfY < Camera.main.transform.localPosition.y + cameraViewHeight)
+		{
+			List<GameObject> pool = pools[shelvesPlaced % pools.Length];
+			topShelf = pool[(shelvesPlaced / pools.Length) % pool.Count];
+			topShelfY += shelfStep;
+			topShelf.transform.localPosition = new Vector3(Random.Range(-halfWidth, halfWidth), topShelfY, 0);
+			shelvesPlaced++;
+		}
 	}
 	
 	private float GetTopShelfY()

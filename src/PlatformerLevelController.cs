@@ -60,6 +60,7 @@ public class PlatformerLevelController : MonoBehaviour, IController {
                 mainCamera.transform.Translate(cameraSpeed * Time.deltaTime);
             }
             UpdateBackground();
+            platformGenerator.GeneratePlatforms();
         }
     }
 

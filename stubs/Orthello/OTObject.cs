@@ -83,7 +83,7 @@ public class OTView
 	{
 		get
 		{
-			foreach (var o in GameObject.FindGameObjectsWithTag("MainCamera")) return o.GetComponent<Camera>();
+			if (Camera.main != null) return Camera.main;
 			if (!cameraObject) { cameraObject = new GameObject("OTView camera") { tag = "MainCamera" }; cameraObject.AddComponent<Camera>(); }
 			return cameraObject.GetComponent<Camera>();
 		}
