@@ -101,7 +101,8 @@ public static class Scenes
 		select.backgroundMusic = "Menu";
 		var map = Obj("MapPath", select.gameObject).AddComponent<iTweenPath>();
 		map.pathName = "MapPath";
-		int chapters = new GameDataManager().ChapterDataList.Count;
+		var data = new GameDataManager();
+		int chapters = data.ChapterDataList.Count;
 		for (int i = 0; i < chapters * 2 - 1; i++) map.nodes.Add(new Vector3(i % 2 == 0 ? 0 : 150, -400 + i * 800f / (chapters * 2 - 2), 0));
 		select.ChapterBgList = new List<OTSprite>();
 		for (int i = 0; i <= chapters; i++)
@@ -111,7 +112,9 @@ public static class Scenes
 			select.ChapterBgList.Add(bg);
 		}
 		select.ballButtons = new List<UIButton>();
-		for (int i = 0; i < 8; i++)
+		int balls = 0;
+		foreach (var chapter in data.ChapterDataList) balls = Math.Max(balls, chapter.LevelDataList.Count);
+		for (int i = 0; i < balls; i++)
 		{
 			var ball = Fill(Obj("Ball" + (i + 1), select.gameObject).AddComponent<UIButton>(), 1);
 			ball.transform.localScale = Utilities.ZeroZeroOne;
