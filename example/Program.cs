@@ -56,7 +56,7 @@ public static class Program
 	{
 		for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds / frame)); i++)
 		{
-			var jumper = GameObject.Find("FreddyPlatformer");
+			var jumper = GameObject.Find("Jumper");
 			float before = jumper ? jumper.transform.position.y : 0;
 			Host.Step(frame);
 			if (paced) System.Threading.Thread.Sleep((int)(frame * 1000));

@@ -177,7 +177,7 @@ public static class Scenes
 		level.segmentMain.sprite = chalk;
 		level.pointsLabelPrototype = Obj("PointsLabel", prefabs).AddComponent<OTTextSprite>();
 
-		var freddy = Obj("Freddy", level.gameObject);
+		var freddy = Obj("Eater", level.gameObject);
 		freddy.AddComponent<Animator>().SetBool("Alive", true);
 		freddy.AddComponent<BoxCollider>().isTrigger = true;
 		Sound(freddy, "freddy_eat"); Sound(freddy, "freddy_die");
@@ -217,12 +217,12 @@ public static class Scenes
 		var controller = platformer.AddComponent<PlatformerLevelController>();
 		controller.mainCamera = Camera();
 		Obj("Ground", null, "Ground").transform.position = new Vector3(0, -400, 0);
-		var jumper = Obj("FreddyPlatformer");
+		var jumper = Obj("Jumper");
 		jumper.transform.position = new Vector3(0, -400, 0);
 		jumper.layer = 8;
 		jumper.AddComponent<Rigidbody>();
 		jumper.AddComponent<BoxCollider>();
-		Obj("FreddyAnimator", jumper).AddComponent<Animator>();
+		Obj("JumperAnimator", jumper).AddComponent<Animator>();
 		controller.freddyPlatformer = jumper.AddComponent<FreddyPlatformer>();
 		Fill(controller);
 		controller.backgroundB2.transform.position = new Vector3(0, 1366, 0);

@@ -8,10 +8,10 @@ using System.Collections;
 public class GameController : MonoBehaviour
 {
 	// The first commit names no addresses for these pages; these are placeholders.
-	private const string mtYouTubeUrl = "https://youtube.example/melrira";
-	private const string mtTwitterUrl = "https://twitter.example/melrira";
-	private const string mtFacebookUrl = "https://facebook.example/melrira";
-	private const string rennonixUrl = "https://rennonix.example/";
+	private const string mtYouTubeUrl = "https://youtube.example/";
+	private const string mtTwitterUrl = "https://twitter.example/";
+	private const string mtFacebookUrl = "https://facebook.example/";
+	private const string rennonixUrl = "https://www.example/";
 	private const string rateUrl = "https://store.example/rate";
 
 	private static GameController instance;

@@ -175,7 +175,7 @@ public class GadgetTests : GameTest
 		bucket.AddComponent<Animator>();
 		var script = Add<Bucket>(bucket, true);
 		script.parent = bucket;
-		script.freddy = GameObject.Find("Freddy");
+		script.freddy = GameObject.Find("Eater");
 		script.levelController = GameObject.Find("Level");
 		script.pipeMachine = GameObject.Find("PipeMachine");
 		script.amountToMoveDown = 10;
@@ -190,12 +190,12 @@ public class GadgetTests : GameTest
 		Run("wait 0.1");
 		Assert.Equal(6f, Level.levelTime);
 		Assert.True(Level.pipeMachine.isStop);
-		Assert.False(GameObject.Find("Freddy").collider.enabled);
+		Assert.False(GameObject.Find("Eater").collider.enabled);
 		Assert.True(bucket.GetComponent<Animator>().GetBool("StopMotion"));
 		Level.MissionComplete = false;
 		float bottom = bucket.transform.position.y;
 		Run("wait 2.1");
-		Assert.True(GameObject.Find("Freddy").GetComponent<Animator>().IsSet("BucketJump"));
+		Assert.True(GameObject.Find("Eater").GetComponent<Animator>().IsSet("BucketJump"));
 		Assert.True(bucket.transform.position.y > bottom);
 		Assert.True(Level.MissionComplete);
 	}
@@ -320,11 +320,11 @@ public class GadgetTests : GameTest
 			Assert.Equal("CrashMachine_001", script.animationComponent.lastPlayed);
 			Run("click CrashButton", "wait 0.2");
 			Assert.Equal("CrashMachine_002", script.animationComponent.lastPlayed);
-			Assert.True(Find<Animator>("Freddy").GetBool("Jump"));
+			Assert.True(Find<Animator>("Eater").GetBool("Jump"));
 			var crushed = NewBall();
 			Host.Touch(machine, crushed);
 			Assert.True(script.window[i].GetComponent<SpriteRenderer>().enabled);
-			Assert.False(Find<Animator>("Freddy").GetBool("Jump"));
+			Assert.False(Find<Animator>("Eater").GetBool("Jump"));
 			Host.Separate(machine, crushed);
 		}
 		Assert.True(detecting.ballInside);

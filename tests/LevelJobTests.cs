@@ -156,8 +156,8 @@ public class LevelJobTests : GameTest
 	[Fact]
 	public void TheEaterEatsBallsAndDiesAfterHisLimit()
 	{
-		LoadLevel(level => level.freddy.maxEatingBall = 2, "wait 1.7", "hit Freddy", "wait 0.05");
-		var animator = Find<Animator>("Freddy");
+		LoadLevel(level => level.freddy.maxEatingBall = 2, "wait 1.7", "hit Eater", "wait 0.05");
+		var animator = Find<Animator>("Eater");
 		var ball = NewestBall;
 		Assert.True(animator.GetBool("Eat"));
 		Assert.Equal(1, animator.GetInteger("CountEatingBall"));
@@ -166,7 +166,7 @@ public class LevelJobTests : GameTest
 		Run("wait 0.3");
 		Assert.True(ball == null);
 		Assert.False(animator.GetBool("Eat"));
-		Run("wait 1.3", "hit Freddy", "wait 0.4");
+		Run("wait 1.3", "hit Eater", "wait 0.4");
 		Assert.False(animator.GetBool("Alive"));
 		Assert.True(Level.pipeMachine.isStop);
 		Run("wait 4.8");
@@ -178,24 +178,24 @@ public class LevelJobTests : GameTest
 	[Fact]
 	public void EatenBonusesAddTimeTakeBallsOffAndMakeHimChew()
 	{
-		Load("Level101", "wait 1.7", "hit Freddy", "wait 0.3");
-		var animator = Find<Animator>("Freddy");
+		Load("Level101", "wait 1.7", "hit Eater", "wait 0.3");
+		var animator = Find<Animator>("Eater");
 		Assert.Equal(1, animator.GetInteger("CountEatingBall"));
 		float time = Level.levelTime;
-		Run("hit Freddy " + Object.Instantiate(Prefab(Ball.Type.BonusClock)).name, "wait 0.3");
+		Run("hit Eater " + Object.Instantiate(Prefab(Ball.Type.BonusClock)).name, "wait 0.3");
 		Assert.Equal(time + 20f - 0.32f, Level.levelTime, 1);
 		Object.Instantiate(Prefab(Ball.Type.BonusHeart));
-		Run("hit Freddy", "wait 0.3");
+		Run("hit Eater", "wait 0.3");
 		Assert.Equal(0, animator.GetInteger("CountEatingBall"));
 		Object.Instantiate(Prefab(Ball.Type.BubleGum));
-		Run("hit Freddy", "wait 0.3");
+		Run("hit Eater", "wait 0.3");
 		Assert.True(animator.IsSet("Chew"));
-		Assert.False(Find("Freddy").collider.enabled);
+		Assert.False(Find("Eater").collider.enabled);
 		Object.Instantiate(Prefab(Ball.Type.Red));
-		Run("hit Freddy");
+		Run("hit Eater");
 		Assert.False(animator.GetBool("Eat"));
 		Run("wait 10");
-		Assert.True(Find("Freddy").collider.enabled);
+		Assert.True(Find("Eater").collider.enabled);
 	}
 
 	[Fact]

@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>Job 21: the platformer stage.</summary>
 public class PlatformerJobTests : GameTest
 {
-	static GameObject Jumper => Find("FreddyPlatformer");
+	static GameObject Jumper => Find("Jumper");
 	static Transform CameraTransform => Find("Camera").transform;
 	static float[] ShelfHeights => GameObject.FindGameObjectsWithTag("Segment").Select(s => s.transform.position.y).Where(y => y > -1000).OrderBy(y => y).ToArray();
 
@@ -36,11 +36,11 @@ public class PlatformerJobTests : GameTest
 		Assert.Equal(Jumper.transform.position.y + 100f, CameraTransform.position.y, 1);
 		Assert.True(ShelfHeights.Last() >= CameraTransform.position.y + 2732f);
 		float rising = Jumper.rigidbody.velocity.y;
-		Run("hit Shelf1(Clone) FreddyPlatformer");
+		Run("hit Shelf1(Clone) Jumper");
 		Assert.True(Jumper.rigidbody.velocity.y < rising);
 		for (int i = 0; i < 150 && Physics.GetIgnoreLayerCollision(8, 9); i++) Run("wait 0.02");
 		Assert.True(Jumper.rigidbody.velocity.y < -5);
-		Run("hit Shelf1(Clone) FreddyPlatformer");
+		Run("hit Shelf1(Clone) Jumper");
 		Assert.True(Jumper.rigidbody.velocity.y > 1500);
 		Assert.True(Jumper.GetComponentInChildren<Animator>().IsSet("Jump"));
 	}
