@@ -10,7 +10,6 @@ public class BlackScreen : MonoBehaviour
 	
 	private float targetAlpha;
 	private float alphaSpeed;
-	private float lastRealTime;
 	
 	public static BlackScreen Create(GameObject owner)
 	{
@@ -58,13 +57,12 @@ public class BlackScreen : MonoBehaviour
 		{
 			sprite.depth = depth.Value;
 		}
-		lastRealTime = Time.realtimeSinceStartup;
 	}
 	
 	private void Update()
 	{
-		float step = alphaSpeed * (Time.realtimeSinceStartup - lastRealTime);
-		lastRealTime = Time.realtimeSinceStartup;
+		// GameController, on the parent object, updates the real-time clock earlier in the frame.
+		float step = alphaSpeed * Utilities.realDeltaTime;
 		if(Mathf.Abs(targetAlpha - sprite.alpha) <= step)
 		{
 			sprite.alpha = targetAlpha;

@@ -48,9 +48,7 @@ public abstract class GameTest : IDisposable
 	/// <summary>Starts the game anew on the same save folder, as a new run of the program would.</summary>
 	protected static void Restart()
 	{
-		string folder = Host.PersistentDataPath;
 		Host.Reset();
 		Host.Output = null;
-		Host.PersistentDataPath = folder;
 	}
 }

@@ -65,7 +65,6 @@ namespace UnityEngine
 		public float x, y, z, w;
 		Vector3 euler;
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; euler = Vector3.zero; }
-		public static Quaternion identity => Euler(Vector3.zero);
 		public Vector3 eulerAngles => euler;
 		public static Quaternion Euler(Vector3 e) => new Quaternion(0, 0, 0, 1) { euler = e };
 		public static Quaternion EulerAngles(float x, float y, float z) => Euler(new Vector3(x, y, z) * Mathf.Rad2Deg);
@@ -116,7 +115,6 @@ namespace UnityEngine
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Min(float a, float b) => Math.Min(a, b);
-		public static float Max(float a, float b) => Math.Max(a, b);
 	}
 
 	public static class Random

@@ -150,7 +150,6 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 		public Coroutine StartCoroutine(IEnumerator routine) => Host.StartRoutine(this, routine);
-		public void StopAllCoroutines() => Host.routines.RemoveAll(r => r.owner == this);
 	}
 
 	public sealed class Coroutine
@@ -191,14 +190,11 @@ namespace UnityEngine
 				position = world;
 			}
 		}
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
 		public Vector3 position
 		{
 			get => parentTransform == null ? localPosition : parentTransform.position + localPosition;
 			set => localPosition = parentTransform == null ? value : value - parentTransform.position;
 		}
-		public Vector3 eulerAngles { get => localEulerAngles; set => localEulerAngles = value; }
 		public Quaternion rotation { get => Quaternion.Euler(localEulerAngles); set => localEulerAngles = value.eulerAngles; }
 		public Vector3 right => new Vector3(Mathf.Cos(localEulerAngles.z / Mathf.Rad2Deg), Mathf.Sin(localEulerAngles.z / Mathf.Rad2Deg), 0);
 		public Vector3 up => new Vector3(-Mathf.Sin(localEulerAngles.z / Mathf.Rad2Deg), Mathf.Cos(localEulerAngles.z / Mathf.Rad2Deg), 0);
