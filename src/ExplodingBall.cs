@@ -22,14 +22,17 @@ public class ExplodingBall : MonoBehaviour {
 
     // Update is called once per frame
     void Update () {
-        // This check repeats every frame once reached, so more coroutines start until the ball is
-        // gone.
+        // This check repeats every frame once reached; Wait lets only the first call through.
         if(gameObject.GetComponent<Ball>().bouncinessCount >= 4) {
             StartCoroutine(Wait());
         }
 	}
 
     IEnumerator Wait() {
+        // One explosion a ball: the first call turns the behaviour off, and later calls from
+        // Update or a contact end here.
+        if(!enabled) yield break;
+        enabled = false;
         yield return new WaitForSeconds(0.1f);
         Instantiate(explosion, gameObject.transform.position, gameObject.transform.rotation);
         gameObject.GetComponent<Ball>().DestroyBall();

@@ -68,9 +68,8 @@ public class FlyingBall : MonoBehaviour {
         if (isTapped) {
             // Throws when no pipe accepts any listed colour, since the list is then empty.
             randomBall = balls[Random.Range(0, balls.Count)];
-            Instantiate(randomBall, gameObject.transform.position, gameObject.transform.rotation);
-            // This enables the sprite on the prefab, not the spawned copy; the loop at the end
-            // disables it again on the prefabs.
+            randomBall = (GameObject)Instantiate(randomBall, gameObject.transform.position, gameObject.transform.rotation);
+            // The copy's sprite is enabled; the loop at the end keeps it off on the prefabs.
             randomBall.GetComponent<OTSprite>().enabled = true;
             Destroy(parent.gameObject);
         }

@@ -104,10 +104,10 @@ public class FreddyScript : MonoBehaviour
                 {
                     elapsedTimeTongue++;
                     elapsedTimeFrame = 0;
+                    UpdateEatingsBall(eatingBall, elapsedTimeTongue);
                 }
 
                 UpdateTongue(tongue[1], elapsedTimeTongue);
-                UpdateEatingsBall(eatingBall, elapsedTimeTongue);
             }
             else
             {
@@ -236,9 +236,8 @@ public class FreddyScript : MonoBehaviour
     {
         if (countEatingBall > 0)
         {
-            // The arrow is rotated to zero even though only 3 balls are removed, so it no longer
-            // matches the count.
-            iTween.RotateTo(arrow, new Vector3(0.001f, 0.001f, 0.001f), 1f);
+            // The arrow turns to the angle of the count left once three balls come off.
+            iTween.RotateTo(arrow, new Vector3(0.001f, 0.001f, 0.001f - arrowAngleStep * (countEatingBall > 3 ? countEatingBall - 3 : 0)), 1f);
             Debug.Log("ResetArrowRotate");
         }
         // Removes three balls, floored at zero.

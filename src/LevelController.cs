@@ -266,9 +266,9 @@ public class LevelController : MonoBehaviour, IController
 	
 	public void OnApplicationPause(bool pauseState)
 	{
-		// Any state other than Start goes to Paused, whether the app is paused or resumed; only
-		// the Normal to Paused transition sets timeScale and shows the menu.
-		if(currentState != State.Start)
+		// Only a level in play goes to Paused, whether the app is paused or resumed; the summary,
+		// the ending and the tutorial stay as they are.
+		if(currentState == State.Normal)
 		{
 			ChangeState(State.Paused);
 		}
@@ -336,6 +336,7 @@ public class LevelController : MonoBehaviour, IController
         pointsLabelPrototype.tintColor = labelColor;
 		
 		GameObject pointsLabelObject = OT.CreateObject(pointsLabelPrototype);
+		pointsLabelObject.transform.localScale = new Vector3(0f, 0f, 1f);
 		iTween.ScaleTo(pointsLabelObject, iTween.Hash("x", 0.8f, "y", 0.8f, "delay", labelWaitTime, "time", 0.5f, "easetype", iTween.EaseType.easeOutBack));	
 		iTween.ScaleTo(pointsLabelObject, iTween.Hash("x", 0f, "y", 0f, "delay", 0.5f + labelWaitTime, "time", 0.5f, "easetype", iTween.EaseType.easeInBack));	
 	}

@@ -84,8 +84,9 @@ public class LevelSelectController : MonoBehaviour, IController {
 	void UpButton_onClickButton (GameObject sender)
 	{
 		// The magnifier path stores one point per chapter at every even index, so chapter n sits
-		// at index 2n; stepping up is only allowed while the next even index still exists.
-		if (currentChapter*2 < pathLength - 1)
+		// at index 2n; stepping up is only allowed while the next even index still exists. As with
+		// swipes, the buttons move the magnifier only on the map.
+		if ((currentState == State.MagnifierStop || currentState == State.MagnifierMoving) && currentChapter*2 < pathLength - 1)
 		{
 			currentChapter++;
 			targetMagnifierPos = CalculatePointPercent(currentChapter);
@@ -96,7 +97,7 @@ public class LevelSelectController : MonoBehaviour, IController {
 	
 	void DownButton_onClickButton (GameObject sender)
 	{
-		if (currentChapter > 0)
+		if ((currentState == State.MagnifierStop || currentState == State.MagnifierMoving) && currentChapter > 0)
 		{
 			currentChapter--;
 			targetMagnifierPos = CalculatePointPercent(currentChapter);

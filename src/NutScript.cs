@@ -56,12 +56,12 @@ public class NutScript : MonoBehaviour
     void OnTriggerEnter(Collider colider)
     {
 
-        if (colider.gameObject.tag.Equals("ball"))
+        if (colider.gameObject.tag.Equals("ball") && !alreadyCollided)
         {
             ball = colider.gameObject.GetComponent<Ball>();
             
-            // There is no alreadyCollided check, so a second ball arriving during the 0.3 s shrink
-            // is scored again.
+            // Only the first ball scores: one arriving during the 0.3 s shrink passes.
+            alreadyCollided = true;
             if (audioSource && GameController.Instance.UserDataManager.SoundEffects)
             {
                 audioSource.Play();

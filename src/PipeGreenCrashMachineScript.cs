@@ -15,7 +15,7 @@ public class PipeGreenCrashMachineScript : MonoBehaviour {
     bool ballInside = false;
     /// <summary>
     /// Starts at -1 and moves up on each button crush. A ball entering the trigger before the first
-    /// crush would index window[-1] and throw.
+    /// crush lights no window.
     /// </summary>
     int curentCountBall = -1;
 
@@ -71,7 +71,8 @@ public class PipeGreenCrashMachineScript : MonoBehaviour {
         if (collider.gameObject.tag.Equals("ball"))
         {
             Debug.Log("OnTriggerEnter");
-            window[curentCountBall].GetComponent<SpriteRenderer>().enabled = true;
+            if (curentCountBall >= 0)
+                window[curentCountBall].GetComponent<SpriteRenderer>().enabled = true;
             if (GameController.Instance.UserDataManager.SoundEffects)
             {
                 gameObject.GetComponent<AudioSource>().Play();
@@ -87,7 +88,8 @@ public class PipeGreenCrashMachineScript : MonoBehaviour {
             // The level ends when the last window is lit and a ball leaves the trigger.
             if (window[window.Count - 1].GetComponent<SpriteRenderer>().enabled == true)
             { 
-                gameObject.GetComponent<AudioSource>().Play();
+                if (GameController.Instance.UserDataManager.SoundEffects)
+                    gameObject.GetComponent<AudioSource>().Play();
                 GameController.Instance.LevelController.MissionComplete = true;              
                 GameController.Instance.LevelController.ChangeState(LevelController.State.Summary);
             }

@@ -135,15 +135,15 @@ public class Segment : MonoBehaviour {
             // changes by at least 5 units between checks.
             if(elapsedTimeDraw >= timeDraw) {
                 elapsedTimeDraw = 0;
+                float diff = Mathf.Abs((tempSizeX - currentSegmentSize));
                 tempSizeX = currentSegmentSize;
 
-                float diff = Mathf.Abs((sprite.size.x - tempSizeX));
                 if(diff >= 5) {
                     if(audioChalkEnd!=null && GameController.Instance.UserDataManager.SoundEffects && !audioChalkEnd.isPlaying) {
                         audioChalkEnd.Play();
                     }
                 } else {
-                    if(audioChalkEnd != null && currentState != State.Draw && audioChalkEnd.isPlaying) {
+                    if(audioChalkEnd != null && audioChalkEnd.isPlaying) {
                         audioChalkEnd.Stop();
                     }
                 }

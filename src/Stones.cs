@@ -45,8 +45,8 @@ public class Stones : MonoBehaviour
     void Update()
     {
 
-        // Stays true every frame until Wait destroys the objects, so Fall, the sound and the
-        // coroutine restart each frame for 2 s.
+        // Fall, the sound and the wait start once: the behaviour then turns its Update off, and
+        // the coroutine runs on.
         if (destroyCount <= 0)
         {
             stones.GetComponent<Animator>().SetTrigger("Fall");
@@ -54,6 +54,7 @@ public class Stones : MonoBehaviour
                 destroy.Play();
             bird.GetComponentInChildren<Animator>().SetTrigger("Fall");
             StartCoroutine(Wait());
+            enabled = false;
         }
     }
 

@@ -8,6 +8,7 @@ public class TestScript : MonoBehaviour {
     SpriteRenderer spriteRender;
     Texture2D texture;
     Vector2 pivot;
+    Sprite createdSprite;
 
     public float left = 1f;
     public float top = 1f;
@@ -29,7 +30,9 @@ public class TestScript : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // A new Sprite is created every frame and the old ones are not destroyed.
-        spriteRender.sprite = Sprite.Create(texture, new Rect(left, top, width, height), Vector2.zero);
+        // A new Sprite is created every frame; the one made the frame before is destroyed.
+        if (createdSprite != null)
+            Destroy(createdSprite);
+        createdSprite = spriteRender.sprite = Sprite.Create(texture, new Rect(left, top, width, height), Vector2.zero);
 	}
 }

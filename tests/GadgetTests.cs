@@ -88,6 +88,7 @@ public class GadgetTests : GameTest
 		Assert.True(flying == null);
 		var released = GameObject.FindGameObjectsWithTag("ball").Last().GetComponent<Ball>();
 		Assert.Contains(released.ballType, new[] { Ball.Type.Red, Ball.Type.Blue, Ball.Type.Green });
+		Assert.True(released.GetComponent<OTSprite>().enabled);
 		var high = Obj("High");
 		high.transform.position = new Vector3(0, 580, 0);
 		var burst = high.AddComponent<FlyingBall>();
@@ -115,11 +116,15 @@ public class GadgetTests : GameTest
 		Assert.True(ball == null);
 		Assert.NotNull(GameObject.Find("Boom(Clone)"));
 		var bouncing = NewBall();
-		bouncing.AddComponent<ExplodingBall>().explosion = Prefab("Boom2");
+		var explosion = Prefab("Boom2");
+		explosion.tag = "Boom";
+		bouncing.AddComponent<ExplodingBall>().explosion = explosion;
 		var border = GameObject.Find("Border");
 		for (int i = 0; i < 4; i++) Host.Touch(border, bouncing);
-		Run("wait 0.14");
+		Run("wait 0.04");
+		Host.Step(0.1f);
 		Assert.True(bouncing == null);
+		Assert.Single(GameObject.FindGameObjectsWithTag("Boom"));
 	}
 
 	[Fact]
@@ -152,7 +157,8 @@ public class GadgetTests : GameTest
 		Assert.True(Printed("Sound stones_fall"));
 		Run("wait 2.1");
 		Assert.True(Level.MissionComplete);
-		Assert.True(Printed("new: Summary"));
+		Assert.Equal(1, Count("new: Summary"));
+		Assert.Equal(1, Count("Sound stones_fall"));
 		Assert.True(bird == null && stones == null);
 	}
 
@@ -265,13 +271,15 @@ public class GadgetTests : GameTest
 		var ball = NewBall();
 		Host.Touch(nut, ball);
 		Run("wait 0.02");
+		var second = NewBall();
+		Host.Touch(nut, second);
 		Assert.Equal(50, Level.totalPointsEarned);
 		Assert.Equal("50", GameObject.Find("PointsLabel(Clone)").GetComponent<OTTextSprite>().text);
 		Assert.True(ball == null);
 		Assert.NotNull(GameObject.Find("NutBurst(Clone)"));
 		Run("wait 0.4");
 		Assert.Equal(0f, script.NutGO.transform.localScale.x);
-		Assert.True(nut != null);
+		Assert.True(nut != null && second != null);
 		Run("wait 0.2");
 		Assert.True(nut == null);
 		Assert.True(Printed("Sound nut_point"));
@@ -313,6 +321,8 @@ public class GadgetTests : GameTest
 		foreach (var w in script.window) w.AddComponent<SpriteRenderer>().enabled = false;
 		Run("wait 0.02");
 		Assert.False(Level.MissionComplete);
+		Host.Touch(machine, NewBall());
+		Assert.False(Printed("Exception"));
 		for (int i = 0; i < 2; i++)
 		{
 			Host.Touch(pipe, NewBall(Ball.Type.Green));

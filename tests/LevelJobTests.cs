@@ -184,9 +184,15 @@ public class LevelJobTests : GameTest
 		float time = Level.levelTime;
 		Run("hit Eater " + Object.Instantiate(Prefab(Ball.Type.BonusClock)).name, "wait 0.3");
 		Assert.Equal(time + 20f - 0.32f, Level.levelTime, 1);
+		for (int i = 0; i < 3; i++)
+		{
+			Object.Instantiate(Prefab(Ball.Type.Red));
+			Run("hit Eater", "wait 0.3");
+		}
 		Object.Instantiate(Prefab(Ball.Type.BonusHeart));
-		Run("hit Eater", "wait 0.3");
-		Assert.Equal(0, animator.GetInteger("CountEatingBall"));
+		Run("hit Eater", "wait 1");
+		Assert.Equal(1, animator.GetInteger("CountEatingBall"));
+		Assert.Equal(-20f, Find("arrow").transform.localEulerAngles.z, 0);
 		Object.Instantiate(Prefab(Ball.Type.BubleGum));
 		Run("hit Eater", "wait 0.3");
 		Assert.True(animator.IsSet("Chew"));
@@ -259,6 +265,8 @@ public class LevelJobTests : GameTest
 		Assert.Equal(50, Game.UserDataManager.GetUserData(101).Points);
 		Assert.False(Find("summaryLayer").GetComponent<SummaryLayer>().nextButton.gameObject.activeSelf);
 		Assert.Equal("Fail!", Find<OTTextSprite>("summaryText").text);
+		Run("pause", "resume", "key Escape");
+		Assert.Equal(0f, Time.timeScale);
 		Run("click levelSelectButton", "wait 0.4");
 		Assert.Equal("LevelSelect", Application.loadedLevelName);
 	}

@@ -44,7 +44,7 @@ public class LevelSelectJobTests : GameTest
 		Assert.Equal("LevelSelect", Application.loadedLevelName);
 		Run("key Escape", "wait 1.2");
 		Assert.Equal(0f, Ball(1).transform.localScale.x);
-		Run("click SelectButton", "wait 1.5", "click Ball2", "wait 0.9");
+		Run("click SelectButton", "wait 1.5", "click UpButton", "click Ball2", "wait 0.9");
 		Assert.Equal("LevelSelect", Application.loadedLevelName);
 		Run("wait 0.2");
 		Assert.Equal("Level102", Application.loadedLevelName);
