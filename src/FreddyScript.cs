@@ -115,7 +115,7 @@ public class FreddyScript : MonoBehaviour
                 // read.
                 elapsedTimeTongue = 0;
                 TongueZeroParametres();
-                ((Ball)eatingBall.GetComponent<Ball>()).DestroyBall();
+                eatingBall.GetComponent<Ball>().DestroyBall();
                 isEating = false;
                 animator.SetBool("Eat", false);
             }
@@ -222,7 +222,7 @@ public class FreddyScript : MonoBehaviour
     {
         // stapsCount is 6. For steps 0 to 5 the length grows as time/6. At step t≥6 it becomes
         // t-2(t-6), for example 6→6 and 10→−2, giving a negative scale.
-        var stapsCount = (int)(time2Tongue / 2) + 1;
+        var stapsCount = time2Tongue / 2 + 1;
 
         int time = elapsedTimeTongue - (elapsedTimeTongue / stapsCount) * (elapsedTimeTongue % stapsCount) * 2;
         float tongueScale = tongueLength / stapsCount * time;

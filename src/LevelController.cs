@@ -116,7 +116,7 @@ public class LevelController : MonoBehaviour, IController
 		
 		if(freddy != null)
 		{
-			freddy.OnBonusEaten += new System.Action<Ball.Type>(freddy_OnBonusEaten);
+			freddy.OnBonusEaten += freddy_OnBonusEaten;
 		}
 		
 		Utilities.ClearRealTime();
@@ -124,7 +124,7 @@ public class LevelController : MonoBehaviour, IController
 		GameController.Instance.MusicPlayer.Play(levelData.Music);
 		
 		// Gravity is project-wide, so the last level loaded sets it for every rigidbody.
-		Physics.gravity = new Vector3(0f, (float)gravity, 0f);
+		Physics.gravity = new Vector3(0f, gravity, 0f);
 		AvailablePipes();
 
 	}
@@ -321,11 +321,11 @@ public class LevelController : MonoBehaviour, IController
 		{
 			// Modifiers scale the base score and the cast truncates toward zero: score 15 with 0.5
 			// gives 7, with -0.5 gives -7.
-			pointsToAdd = (int)((float)ballItem.Score * pointsColliderScript.correctBallModificator);
+			pointsToAdd = (int)(ballItem.Score * pointsColliderScript.correctBallModificator);
 		}
 		else
 		{
-			pointsToAdd = (int)((float)ballItem.Score * pointsColliderScript.wrongBallModificator);
+			pointsToAdd = (int)(ballItem.Score * pointsColliderScript.wrongBallModificator);
 		}
 			
 		totalPointsEarned += pointsToAdd;

@@ -392,7 +392,7 @@ public class LevelSelectController : MonoBehaviour, IController {
 	{
 		// Maps a chapter to its fraction along the path: with 7 path points, chapter 2 gives 4/6 ≈
 		// 0.67 and the last chapter (3) gives exactly 1.
-		return (((float)level*2) / ((float)pathLength-1));
+		return (((float)level*2) / (pathLength-1));
 	}
 	
 

@@ -217,10 +217,10 @@ public class MainMenuController : MonoBehaviour, IController
 			settingsButtonsCount++;
 		}
 		float settingsButtonSpace = 200f;
-		float position = (float)(settingsButtonsCount-1) * settingsButtonSpace / -2f;
+		float position = (settingsButtonsCount-1) * settingsButtonSpace / -2f;
 		
 		iTween.MoveTo(SoundButton.gameObject, 
-			iTween.Hash("x", SettingsButton.transform.position.x + position + settingsButtonSpace * (float)settingsButtonsCounter, 
+			iTween.Hash("x", SettingsButton.transform.position.x + position + settingsButtonSpace * settingsButtonsCounter, 
 				"y", -420f, 
 				"time", 0.2f, 
 				"easetype", iTween.EaseType.easeOutSine));
@@ -229,7 +229,7 @@ public class MainMenuController : MonoBehaviour, IController
 		
 		if (showOrientationButton) {
 			iTween.MoveTo(OrientationButton.gameObject, 
-				iTween.Hash("x", SettingsButton.transform.position.x + position + settingsButtonSpace * (float)settingsButtonsCounter,
+				iTween.Hash("x", SettingsButton.transform.position.x + position + settingsButtonSpace * settingsButtonsCounter,
 					"y", -420f, 
 					"time", 0.2f, 
 					"easetype", iTween.EaseType.easeOutSine));

@@ -72,7 +72,7 @@ public class MonitorScripts : MonoBehaviour {
 		{
 			red1Sprite.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
 			red2Sprite.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
-			tempValue = value.ToString();
+			tempValue = value;
 			PunchScaleCounter(0.4f);
 		}
 	}
@@ -83,7 +83,7 @@ public class MonitorScripts : MonoBehaviour {
 		{
 			red1Sprite.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
 			red2Sprite.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
-			tempValue = value.ToString();
+			tempValue = value;
 			
 			if(value.Equals("0"))
 			{

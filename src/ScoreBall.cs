@@ -35,7 +35,7 @@ public class ScoreBall : MonoBehaviour {
 
 		isVisible = true;
 
-        if (GameController.Instance.UserDataManager.SoundEffects && (bool)bonusClip) {
+        if (GameController.Instance.UserDataManager.SoundEffects && bonusClip) {
 			AudioSource.PlayClipAtPoint(bonusClip, Vector2.zero);
 			Debug.Log("Play BONUS");
 		}

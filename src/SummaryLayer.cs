@@ -51,9 +51,9 @@ public class SummaryLayer : MonoBehaviour {
 
 	// Use this for initialization
 	void Start() {
-		replayButton.onClickButton += new GameObjectDelegate(replayButton_onClickButton);
-		levelSelectButton.onClickButton += new GameObjectDelegate(MenuButton_onClickButton);
-		nextButton.onClickButton += new GameObjectDelegate(NextButton_onClickButton);
+		replayButton.onClickButton += replayButton_onClickButton;
+		levelSelectButton.onClickButton += MenuButton_onClickButton;
+		nextButton.onClickButton += NextButton_onClickButton;
 	}
 
 	void replayButton_onClickButton(GameObject sender) {
@@ -126,7 +126,7 @@ public class SummaryLayer : MonoBehaviour {
 
 		// The rate is based on the maximum, so the count always runs at the same speed and a full
 		// score takes countingTime (3 s).
-		pointsPerSecond = (float)totalPointsMax / (float)countingTime;
+		pointsPerSecond = totalPointsMax / countingTime;
 
 		timer = Time.realtimeSinceStartup;
 
@@ -156,7 +156,7 @@ public class SummaryLayer : MonoBehaviour {
 		} else if(currentState == State.CountingPoints) {
             // pointsClip is never loaded here, so this plays only if something else sets the
             // static clip.
-            if (GameController.Instance.UserDataManager.SoundEffects && (bool)pointsClip) {
+            if (GameController.Instance.UserDataManager.SoundEffects && pointsClip) {
 				AudioSource.PlayClipAtPoint(pointsClip, Vector2.zero);
 				Debug.Log("Play pointsClip");
 			}

@@ -12,10 +12,10 @@ public class TutorialWindowScript : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        playButton.onClickButton += new GameObjectDelegate(playButton_onClickButton);
+        playButton.onClickButton += playButton_onClickButton;
         // The buy button is optional; the play button must be assigned or Start throws.
-        if((bool)buyButton)
-            buyButton.onClickButton += new GameObjectDelegate(buyButton_onClickButton);
+        if(buyButton)
+            buyButton.onClickButton += buyButton_onClickButton;
     }
 
     void buyButton_onClickButton(GameObject sender) {}
