@@ -20,8 +20,8 @@ public class DrumColliderScript : MonoBehaviour {
 
         material.frictionCombine = frictionCombine;
         material.bounceCombine = bounceCombine;
-        var go = (BoxCollider)gameObject.GetComponent("BoxCollider");
-        go.material = material;
+        var boxCollider = (BoxCollider)gameObject.GetComponent("BoxCollider");
+        boxCollider.material = material;
 
     }
 

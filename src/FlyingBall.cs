@@ -37,11 +37,11 @@ public class FlyingBall : MonoBehaviour {
 
         // A colour is added once per pipe that accepts it, so colours taken by more pipes come up
         // more often.
-        foreach (GameObject a in availablePipes) //Берем каждую "трубу"
+        foreach (GameObject pipe in availablePipes) //Берем каждую "трубу"
         {
-            foreach(Ball.Type f in a.GetComponent<PointsColliderScript>().acceptBalls) //Берем типы мячей, которые может принять труба
+            foreach(Ball.Type ballType in pipe.GetComponent<PointsColliderScript>().acceptBalls) //Берем типы мячей, которые может принять труба
             {
-                availableBalls.Add(f); //Добавляем в список мячей
+                availableBalls.Add(ballType); //Добавляем в список мячей
             }
         }
 
@@ -79,8 +79,8 @@ public class FlyingBall : MonoBehaviour {
             Destroy(parent.gameObject);
         }
 
-        foreach (GameObject a in balls) {
-            a.GetComponent<OTSprite>().enabled = false;
+        foreach (GameObject ball in balls) {
+            ball.GetComponent<OTSprite>().enabled = false;
         }
 	}
 }

@@ -185,11 +185,11 @@ public class FreddyScript : MonoBehaviour
     {
         tongue[1].SetActive(true);
 
-        Vector2 positionTget = new Vector2(tongue[1].transform.position.x, tongue[1].transform.position.y);
+        Vector2 tonguePosition = new Vector2(tongue[1].transform.position.x, tongue[1].transform.position.y);
 
-        tongue[1].transform.localEulerAngles = new Vector3(0, 0, Utilities.RotateAngle(positionTget, positionBall));
+        tongue[1].transform.localEulerAngles = new Vector3(0, 0, Utilities.RotateAngle(tonguePosition, positionBall));
 
-        tongueLength = Mathf.Abs((positionTget - positionBall).magnitude);
+        tongueLength = Mathf.Abs((tonguePosition - positionBall).magnitude);
     }
 
     void InitializeEatingBall(ref Collider ball)

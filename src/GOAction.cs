@@ -29,7 +29,6 @@ public class GOAction : MonoBehaviour
     {
         if (isCollisionEnterOrTouch  == true)
         {
-            Vector3 normal = this.transform.up;
             // The animator can be null when animatorObject has no Animator. Collisions are then
             // ignored.
             if (collision.gameObject.tag == "ball" && animator != null)

@@ -139,19 +139,19 @@ public class LevelController : MonoBehaviour, IController
 		}
 	}
 	
-	private void freddy_OnBonusEaten(Ball.Type obj)
+	private void freddy_OnBonusEaten(Ball.Type ballType)
 	{
-		if(obj == Ball.Type.BonusClock)
+		if(ballType == Ball.Type.BonusClock)
 		{
 			AddLevelTime(20);
 		}
 		
-		if(obj == Ball.Type.BonusHeart)
+		if(ballType == Ball.Type.BonusHeart)
 		{
 			freddy.ResetEatingBalls();
 		}
 		
-		if(obj == Ball.Type.BubleGum)
+		if(ballType == Ball.Type.BubleGum)
 		{
 			freddy.Chewing();
 		}
