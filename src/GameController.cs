@@ -7,7 +7,7 @@ using System.Collections;
 
 public class GameController : MonoBehaviour
 {
-	// The first commit names no addresses for these pages; these are placeholders.
+	// The addresses of these pages are not known; these are placeholders.
 	private const string mtYouTubeUrl = "https://youtube.example/";
 	private const string mtTwitterUrl = "https://twitter.example/";
 	private const string mtFacebookUrl = "https://facebook.example/";

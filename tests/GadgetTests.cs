@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Job 20: each level gadget, placed in the example's level scene and run through its own messages.</summary>
+/// <summary>Each level gadget, placed in the example's level scene and run through its own messages.</summary>
 public class GadgetTests : GameTest
 {
 	public GadgetTests() => Load("Level101", "wait 0.02");

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Jobs 12 to 19: playing a level.</summary>
+/// <summary>Playing a level.</summary>
 public class LevelJobTests : GameTest
 {
 	static LevelController Level => Game.LevelController;

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 9 to 11: the chapter map, the level balls and the holiday levels.</summary>
+/// <summary>The chapter map, the level balls and the holiday levels.</summary>
 public class LevelSelectJobTests : GameTest
 {
 	static void Near(Vector3 expected, GameObject o) => Assert.True(Vector3.Distance(expected, o.transform.position) < 5f, o.transform.position.ToString());

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 8: the splash screen and the main menu.</summary>
+/// <summary>The splash screen and the main menu.</summary>
 public class MenuJobTests : GameTest
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 21: the platformer stage.</summary>
+/// <summary>The platformer stage.</summary>
 public class PlatformerJobTests : GameTest
 {
 	static GameObject Jumper => Find("Jumper");

@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 22 and the share of job 6: the ranking screen against the score server stand-in.</summary>
+/// <summary>The ranking screen and its share, against the score server stand-in.</summary>
 public class RankingJobTests : GameTest
 {
 	HttpListener server;

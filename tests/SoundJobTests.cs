@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 23 and 24: sounds and music, and IVector2.</summary>
+/// <summary>Sounds and music, and IVector2.</summary>
 public class SoundJobTests : GameTest
 {
 	static GameObject Bump(float speed)
